@@ -87,12 +87,17 @@ public class CustomerProcessTests
     }
 
     [Fact]
-    public void TestAlgoOnASocketWithoutMachineGivesMinusNine()
+    public void TestAlgoErrors()
     {
         Assert.False(plugin.TestAlgo(0, new SocketInfo { Id = 5 }, Step(MC_CMD.M_RETRY), 12, 1, out int result));
 
         Assert.Equal(-9, result);
         var row = Assert.Single(ResultCtrl.Algos);
         Assert.Equal((-9, "Index was outside the bounds of the array."), (row.Result, row.Message));
+
+        Assert.False(plugin.TestAlgo(0, new SocketInfo { Id = 1 }, Step("M_PREA"), 12, 1, out result));
+        Assert.Equal((int)EnumErrorCode.ERROR_USER_INVLID, result);
+        Assert.Equal(("M_PREA", "ERROR_USER_INVLID"), (ResultCtrl.Algos[1].Name, ResultCtrl.Algos[1].Message));
+        Assert.Empty(AACtrl.AA[1].Log);
     }
 }

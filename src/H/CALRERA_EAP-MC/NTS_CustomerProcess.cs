@@ -159,6 +159,8 @@ namespace CALRERA
                         result = AACtrl.AA[soc.Id].M_FINALCHECK(ref algoErrorMsg);
                         break;
                     default:
+                        result = (Int32)EnumErrorCode.ERROR_USER_INVLID;
+                        algoErrorMsg = ((EnumErrorCode)result).ToString();
                         break;
                 }
                 Result &= result == (int)EnumErrorCode.NULL ? true : false;
