@@ -43,7 +43,7 @@ namespace CALRERA
                             else
                             {
                                 Result = false;
-                                algoResult = (Int32)EnumErrorCode.ERROR_CmnTestplanItem_CLASSTYPE_INVALID; ;
+                                algoResult = (Int32)EnumErrorCode.ERROR_CmnTestplanItem_CLASSTYPE_INVALID;
                                 algoErrorMsg = ((EnumErrorCode)algoResult).ToString();
                             }
                             if (Result == false) break;
@@ -137,7 +137,7 @@ namespace CALRERA
                         result = (Int32)EnumErrorCode.NULL;
                         break;
                     case MC_CMD.AlgoData:
-                        Result &= result == (int)EnumErrorCode.NULL ? true : false;
+                        Result &= result == (int)EnumErrorCode.NULL;
                         break;
                     case MC_CMD.M_LIGHTPANEL:
                         bool actionLIGHT = false;
@@ -163,7 +163,7 @@ namespace CALRERA
                         algoErrorMsg = ((EnumErrorCode)result).ToString();
                         break;
                 }
-                Result &= result == (int)EnumErrorCode.NULL ? true : false;
+                Result &= result == (int)EnumErrorCode.NULL;
 
                 if (outData != null && outData.ContainsKey("ALGO_DATA") && outData["ALGO_DATA"] !=null && outData["ALGO_DATA"].Length >0)
                 {
