@@ -21,7 +21,7 @@ namespace CALRERA
             bool Result = true;
             Int32 algoResult = (int)EnumErrorCode.NULL;
             string algoErrorMsg = "";
-            string sStationName = ((char)((int)'A' + stationId)).ToString();
+            string sStationName = ((char)('A' + stationId)).ToString();
             itemId = TestplanInfo.GlobalOnlyId();
             if (testplanItem != null)
             {
@@ -89,7 +89,7 @@ namespace CALRERA
             result = (Int32)EnumErrorCode.NULL;
             string algoErrorMsg = "";
             Dictionary<string, string> outData = new Dictionary<string, string>();
-            string sStationName = ((char)((int)'A' + stationId)).ToString();
+            string sStationName = ((char)('A' + stationId)).ToString();
 
             byte[] Extend = null;
             Stopwatch _stopwatchTestAlgo = new Stopwatch();
