@@ -173,7 +173,7 @@ namespace CALRERA
             catch(Exception ex)
             {
                 Result = false;
-                result = -9;
+                result = (int)EnumErrorCode.EXCEPTION_ERROR;
                 algoErrorMsg = ex.Message;
             }
             finally
